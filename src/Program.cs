@@ -15,7 +15,7 @@ public class Program
         try
         {
             VelopackApp.Build()
-                .WithFirstRun(_ => { MessageBox.Show("软件安装成功。后续请使用桌面快捷方式访问本软件。"); })
+                .OnFirstRun(_ => { MessageBox.Show("软件安装成功。后续请使用桌面快捷方式访问本软件。"); })
                 .Run();
 
             var app = new App();
