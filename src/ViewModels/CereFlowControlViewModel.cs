@@ -31,9 +31,9 @@ public class CereFlowControlViewModel : ObservableRecipient, ILiviaControlViewMo
 
     public PerfusionDataGridControlViewModel LimbicSystemPerfusionDataGridControlViewModel { get; }
 
-    public RoiSummaryControlViewModel LeftAnteriorRoiSummaryControlViewModel { get; }
+    public RoiSummaryControlViewModel LeftCbfRoiSummaryControlViewModel { get; }
 
-    public RoiSummaryControlViewModel RightAnteriorRoiSummaryControlViewModel { get; }
+    public RoiSummaryControlViewModel RightCbfRoiSummaryControlViewModel { get; }
 
     public RoiSummaryControlViewModel LeftAttRoiSummaryControlViewModel { get; }
 
@@ -123,19 +123,19 @@ public class CereFlowControlViewModel : ObservableRecipient, ILiviaControlViewMo
         LimbicSystemPerfusionDataGridControlViewModel.LoadPath = @"atlas\LimbicSystem\cbf.json";
         dataBlockLoader.AddViewModel(LimbicSystemPerfusionDataGridControlViewModel);
 
-        LeftAnteriorRoiSummaryControlViewModel
+        LeftCbfRoiSummaryControlViewModel
             = ActivatorUtilities.CreateInstance<RoiSummaryControlViewModel>(ServiceProviderFactory.ServiceProvider);
-        LeftAnteriorRoiSummaryControlViewModel.LoadPath = @"roi\cbf_location_l.json";
+        LeftCbfRoiSummaryControlViewModel.LoadPath = @"roi\cbf_location_l.json";
         // Each RoiTabId must be a key of RoiTabIdToTabIndexDictionary. Left and right views of one
         // parameter share the same id.
-        LeftAnteriorRoiSummaryControlViewModel.RoiTabId = "cbf";
-        dataBlockLoader.AddViewModel(LeftAnteriorRoiSummaryControlViewModel);
+        LeftCbfRoiSummaryControlViewModel.RoiTabId = "cbf";
+        dataBlockLoader.AddViewModel(LeftCbfRoiSummaryControlViewModel);
 
-        RightAnteriorRoiSummaryControlViewModel
+        RightCbfRoiSummaryControlViewModel
             = ActivatorUtilities.CreateInstance<RoiSummaryControlViewModel>(ServiceProviderFactory.ServiceProvider);
-        RightAnteriorRoiSummaryControlViewModel.LoadPath = @"roi\cbf_location_r.json";
-        RightAnteriorRoiSummaryControlViewModel.RoiTabId = "cbf";
-        dataBlockLoader.AddViewModel(RightAnteriorRoiSummaryControlViewModel);
+        RightCbfRoiSummaryControlViewModel.LoadPath = @"roi\cbf_location_r.json";
+        RightCbfRoiSummaryControlViewModel.RoiTabId = "cbf";
+        dataBlockLoader.AddViewModel(RightCbfRoiSummaryControlViewModel);
 
         LeftAttRoiSummaryControlViewModel
             = ActivatorUtilities.CreateInstance<RoiSummaryControlViewModel>(ServiceProviderFactory.ServiceProvider);
@@ -204,8 +204,8 @@ public class CereFlowControlViewModel : ObservableRecipient, ILiviaControlViewMo
             new((string)Application.Current.TryFindResource("ReportModuleColorImage"), "param_color_img",
                 mosaicGroup),
             new("CBF", "cbf",
-                LeftAnteriorRoiSummaryControlViewModel.GenerateReportModuleList().Concat(
-                    RightAnteriorRoiSummaryControlViewModel.GenerateReportModuleList()))
+                LeftCbfRoiSummaryControlViewModel.GenerateReportModuleList().Concat(
+                    RightCbfRoiSummaryControlViewModel.GenerateReportModuleList()))
         };
     }
 
